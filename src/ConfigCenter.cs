@@ -33,6 +33,8 @@ public class ConfigCenter : MonoBehaviour
     }
     
     private ConfigRoot root;
+
+    public string ConfigUrl = "https://config.example/res/skyroyale/config.json";
     
     /// <summary>
     /// The request starts even on a duplicate instance that is being destroyed.
@@ -80,7 +82,7 @@ public class ConfigCenter : MonoBehaviour
     }
 
     IEnumerator Request() {
-        UnityWebRequest www = UnityWebRequest.Get("https://config.example/res/skyroyale/config.json");
+        UnityWebRequest www = UnityWebRequest.Get(ConfigUrl);
         yield return www.SendWebRequest();
         
         if(www.isNetworkError || www.isHttpError) 

@@ -74,7 +74,7 @@ public class SkinSettings : ScriptableObject
 
     public SkinData GetSkinData()
     {
-        if (SkinType == SkinType.Multiple)
+        if (SkinType == SkinType.MultipleSkin)
         {
             // Single throws unless exactly one variant's "SkinName_Index" matches the stored key.
             return MultipleSkinData.Single(ss => string.Format("{0}_{1}", ss.SkinName, ss.Index) == selectedMultipleIndex);
@@ -85,7 +85,7 @@ public class SkinSettings : ScriptableObject
 
     public void SetSkinData(SkinData sprites)
     {
-        if (SkinType == SkinType.Multiple)
+        if (SkinType == SkinType.MultipleSkin)
         {
             selectedMultipleIndex = string.Format("{0}_{1}", sprites.SkinName, sprites.Index);
         }

@@ -81,7 +81,7 @@ public class UIScreenController : MonoBehaviour
             OpenFirstScreen();
     }
 
-    public void ChangeCanvas(UIScreenType type, GameObject screenObject)
+    public void ChangeCanvas(UIScreenType type, GameObject screenObject = null)
     {
         // Previous type is recorded before the switch, so it names the screen being left.
         previousScreenType = currentScreenType;

@@ -1,0 +1,13 @@
+public enum SkinCondition
+{
+    Kill,
+    Survive,
+    TotalKill,
+    ComeBackTomorrow,
+    DailyPlay,
+    WatchAd,
+    ReviveXTimes,
+    PlayXTimes,
+    Score,
+    StartStronger
+}

@@ -1,0 +1,6 @@
+public enum SkinType
+{
+    MultipleSkin,
+    Condition,
+    Platform
+}

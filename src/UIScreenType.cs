@@ -1,0 +1,12 @@
+public enum UIScreenType
+{
+    None,
+    First,
+    Menu,
+    Game,
+    Death,
+    Screenshot,
+    Skin,
+    Congrats,
+    Revive
+}
