@@ -66,7 +66,7 @@ public static class Host
     public static T Find<T>(string name, Func<T, bool> kind = null) where T : Component
     {
         T found = ActiveObjects().SelectMany(g => g.GetComponents<T>())
-            .LastOrDefault(c => (kind == null || kind(c)) && (c.name == name || Path(c.gameObject).EndsWith("/" + name)));
+            .LastOrDefault(c => (kind == null || kind(c)) && ("/" + Path(c.gameObject)).EndsWith("/" + name));
         return found ?? throw new ArgumentException("nothing active named " + name);
     }
 
@@ -99,6 +99,8 @@ public static class Host
                 return "[" + toggle.name + ": " + (toggle.isOn ? "on" : "off") + "]";
             case Image image when image.fillAmount < 1f:
                 return image.name + ": fill " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture);
+            case Slider slider:
+                return slider.name + ": " + slider.value.ToString("0.00", CultureInfo.InvariantCulture);
             case InputField field:
                 return field.name + " = \"" + field.text + "\"";
             case TextMeshProUGUI label when label.text.Length > 0:

@@ -40,7 +40,7 @@ public abstract class SceneTest
     /// <summary>The text shown by the active label whose object is name or whose path ends with name.</summary>
     protected static string TextOf(string name) => Host.Find<TMPro.TextMeshProUGUI>(name).text;
 
-    protected static bool IsShown(string name) => GameScene.Root.GetComponentsInChildren<Transform>().Any(t => Host.Path(t.gameObject).EndsWith(name));
+    protected static bool IsShown(string name) => GameScene.Root.GetComponentsInChildren<Transform>().Any(t => ("/" + Host.Path(t.gameObject)).EndsWith("/" + name));
 
     protected static bool Logged(string text) => UnityEngine.Debug.Logs.Any(line => line != null && line.Contains(text));
 }
