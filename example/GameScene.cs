@@ -80,7 +80,11 @@ public static class GameScene
         controller.gameObject.AddComponent<Canvas>();
         ((RectTransform)controller.transform).sizeDelta = new Vector2(1080, 1920);
         foreach (FieldInfo field in typeof(UIScreenController).GetFields().Where(f => typeof(MonoBehaviour).IsAssignableFrom(f.FieldType)))
-            field.SetValue(controller, Create(field.FieldType, field.Name, controller.transform));
+        {
+            Component screen = Create(field.FieldType, field.Name, controller.transform);
+            screen.gameObject.SetActive(field.FieldType == typeof(SkinScreen));
+            field.SetValue(controller, screen);
+        }
         controller.GameScreen.gameObject.AddComponent<Canvas>();
 
         // The cards lie in the skin screen, which is on while the scene loads so that
@@ -96,6 +100,8 @@ public static class GameScene
             card.skinIndex = i;
             card.isTry = skins[i].SkinType == SkinType.Condition && (skins[i].SkinCondition == SkinCondition.Kill || skins[i].SkinCondition == SkinCondition.TotalKill);
         }
+        // An animation event reaches only the scripts on the Animator's own object.
+        controller.TrySkinPopup.Animator = controller.TrySkinPopup.gameObject.AddComponent<Animator>();
 
         foreach (GameObject gameObject in Root.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).ToList())
         {
@@ -103,7 +109,10 @@ public static class GameScene
                 Fill(behaviour);
         }
         controller.TrySkinPopup.Animator.AddEvent("Show", 0.5f, nameof(TrySkinPopup.OnAnimationEnd));
+        // The scene's persistent listener, which runs before those that Awake adds.
+        controller.CongratsScreen.InstagramButton.onClick.AddListener(controller.CongratsScreen.ShareOnInstagram);
         controller.TutorialPopup.TutorialVideoClip.frameCount = 300;
+        controller.ShareScreenshotScreen.SSImage.rectTransform.sizeDelta = new Vector2(800, 800);
 
         Root.SetActive(true);
         controller.SkinScreen.gameObject.SetActive(false);
@@ -132,10 +141,7 @@ public static class GameScene
 
     private static Component Create(Type type, string name, Transform parent)
     {
-        GameObject gameObject = Child(parent ?? Root.transform, name);
-        if (parent != null && parent != Root.transform && type != typeof(SkinScreen) && typeof(UIScreen).IsAssignableFrom(type) || type.Name.EndsWith("Popup"))
-            gameObject.SetActive(false);
-        return gameObject.AddComponent(type);
+        return Child(parent ?? Root.transform, name).AddComponent(type);
     }
 
     private static GameObject Child(Transform parent, string name)

@@ -145,6 +145,7 @@ public class MenuScreen : UIScreen
             if (adCompleted)
             {
                 DataManager.TotalPlayCount++;
+                DataManager.TotalStartStrongerCount++;
                 GameManager.Instance.StartGame(false, null, GameManager.Instance.Values.ShipExtraMissileCount);
             }
             // Clearing the flag makes the reward fire once per ad.

@@ -54,6 +54,7 @@ public class ReviveScreen : UIScreen
             if (adCompleted)
             {
                 DataManager.RewardedAdCount++;
+                DataManager.TotalReviveCount++;
                 GameManager.Instance.StartGame(true, null, 0);
             }
             else

@@ -132,6 +132,7 @@ public class UIScreenController : MonoBehaviour
     public void OpenSkinScreen()
     {
         ChangeCanvas(UIScreenType.Skin, SkinScreen.gameObject);
+        SkinStoreManager.SkinMenuCheck = true;
     }
 
     public void OpenCongratsScreen()
