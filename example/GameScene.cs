@@ -103,11 +103,8 @@ public static class GameScene
         // An animation event reaches only the scripts on the Animator's own object.
         controller.TrySkinPopup.Animator = controller.TrySkinPopup.gameObject.AddComponent<Animator>();
 
-        foreach (GameObject gameObject in Root.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).ToList())
-        {
-            foreach (MonoBehaviour behaviour in gameObject.GetComponentsInChildren<MonoBehaviour>(true).Where(b => b.gameObject == gameObject))
-                Fill(behaviour);
-        }
+        foreach (MonoBehaviour behaviour in Root.GetComponentsInChildren<MonoBehaviour>(true))
+            Fill(behaviour);
         controller.TrySkinPopup.Animator.AddEvent("Show", 0.5f, nameof(TrySkinPopup.OnAnimationEnd));
         // The scene's persistent listener, which runs before those that Awake adds.
         controller.CongratsScreen.InstagramButton.onClick.AddListener(controller.CongratsScreen.ShareOnInstagram);
