@@ -310,8 +310,6 @@ namespace UnityEngine
         private float m_StateTime;
         private bool m_EventFired;
 
-        public string CurrentState => m_State;
-
         public void AddEvent(string stateName, float length, string methodName)
         {
             m_Events[stateName] = (length, methodName);

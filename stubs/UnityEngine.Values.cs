@@ -19,10 +19,8 @@ namespace UnityEngine
         public static Vector2 one => new Vector2(1, 1);
         public float sqrMagnitude => x * x + y * y;
         public float magnitude => (float)Math.Sqrt(sqrMagnitude);
-        public Vector2 normalized => magnitude > 1e-5f ? this / magnitude : zero;
 
         public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => a + (b - a) * Mathf.Clamp01(t);
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
@@ -53,15 +51,9 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public Vector3(float x, float y) : this(x, y, 0)
-        {
-        }
-
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public float sqrMagnitude => x * x + y * y + z * z;
-        public float magnitude => (float)Math.Sqrt(sqrMagnitude);
-
         public void Set(float newX, float newY, float newZ)
         {
             x = newX;
@@ -69,9 +61,6 @@ namespace UnityEngine
             z = newZ;
         }
 
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
-        public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
@@ -103,9 +92,6 @@ namespace UnityEngine
         }
 
         public static Color white => new Color(1, 1, 1);
-        public static Color black => new Color(0, 0, 0);
-        public static Color red => new Color(1, 0, 0);
-        public static Color clear => new Color(0, 0, 0, 0);
 
         public static implicit operator Color32(Color c) => new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
@@ -152,9 +138,6 @@ namespace UnityEngine
         public float yMin => y;
         public float xMax => x + width;
         public float yMax => y + height;
-        public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
-
-        public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
     }
 
     public struct Bounds
@@ -186,26 +169,11 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public const float PI = (float)Math.PI;
-
         public static float Abs(float f) => Math.Abs(f);
-        public static float Min(float a, float b) => a < b ? a : b;
         public static float Max(float a, float b) => a > b ? a : b;
-        public static int Min(int a, int b) => a < b ? a : b;
-        public static int Max(int a, int b) => a > b ? a : b;
-        public static float Sin(float f) => (float)Math.Sin(f);
-        public static float Cos(float f) => (float)Math.Cos(f);
-        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-        public static float Sqrt(float f) => (float)Math.Sqrt(f);
-        public static int RoundToInt(float f) => (int)Math.Round(f);
-        public static int FloorToInt(float f) => (int)Math.Floor(f);
-        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => Clamp(value, 0f, 1f);
-        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-        public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), 1.1e-44f * 8);
     }
 
     public static class Random
@@ -216,8 +184,6 @@ namespace UnityEngine
         {
             s_Random = new System.Random(seed);
         }
-
-        public static float value => (float)s_Random.NextDouble();
 
         /// <summary>The integer maximum is exclusive (min when max &lt;= min); the float maximum is inclusive.</summary>
         public static int Range(int minInclusive, int maxExclusive)
