@@ -91,13 +91,15 @@ public static class GameScene
         // SkinCollection's Awake finds and initializes them before their OnEnable.
         SkinCollection collection = controller.gameObject.AddComponent<SkinCollection>();
         collection.skinContainer = Child(controller.SkinScreen.transform, "skinContainer").transform;
-        collection.skinContainer.gameObject.AddComponent<GridLayoutGroup>();
+        collection.skinContainer.gameObject.AddComponent<GridLayoutGroup>().spacing = new Vector2(20, 20);
         List<SkinSettings> skins = store.skins;
         for (int i = 0; i < skins.Count; i++)
         {
             SkinItem card = Create<SkinItem>(skins[i].name, collection.skinContainer);
             card.gameObject.AddComponent<Image>();
+            ((RectTransform)card.transform).sizeDelta = new Vector2(200, 200);
             card.skinIndex = i;
+            card.showFirstScreen = i == skins.Count - 1;
             card.isTry = skins[i].SkinType == SkinType.Condition && (skins[i].SkinCondition == SkinCondition.Kill || skins[i].SkinCondition == SkinCondition.TotalKill);
         }
         // An animation event reaches only the scripts on the Animator's own object.

@@ -101,6 +101,8 @@ public static class Host
                 return image.name + ": fill " + image.fillAmount.ToString("0.00", CultureInfo.InvariantCulture);
             case RawImage raw when raw.texture != null && Path(raw.gameObject).StartsWith("UI/"):
                 return raw.name + ": " + raw.texture.name + " " + raw.texture.width + "x" + raw.texture.height + " at " + raw.rectTransform.sizeDelta.x.ToString("0", CultureInfo.InvariantCulture) + "x" + raw.rectTransform.sizeDelta.y.ToString("0", CultureInfo.InvariantCulture);
+            case GridLayoutGroup grid:
+                return grid.name + " at x " + grid.transform.localPosition.x.ToString("0", CultureInfo.InvariantCulture);
             case Slider slider:
                 return slider.name + ": " + slider.value.ToString("0.00", CultureInfo.InvariantCulture);
             case InputField field:

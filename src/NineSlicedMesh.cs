@@ -234,15 +234,15 @@ public class NineSlicedMesh : MonoBehaviour
     }
 
 	/// <summary>
-	/// Corners are written in mirrored order, with outerSize used as a half-extent.
+	/// outerSize is used as a half-extent.
 	/// </summary>
 	public void SetOuterSize(int outerSize)
     {
 		outers = new Vector3[4];
-		outers[0].Set(outerSize, outerSize, 0);
-		outers[1].Set(-outerSize, outerSize, 0);
-		outers[2].Set(outerSize, -outerSize, 0);
-		outers[3].Set(-outerSize, -outerSize, 0);
+		outers[0].Set(-outerSize, -outerSize, 0);
+		outers[1].Set(outerSize, -outerSize, 0);
+		outers[2].Set(-outerSize, outerSize, 0);
+		outers[3].Set(outerSize, outerSize, 0);
 
 		SetTablePoints(outers, inners);
 		SetVertices();

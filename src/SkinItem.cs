@@ -271,11 +271,11 @@ public class SkinItem : MonoBehaviour
     public void SetScreenPosition()
     {
         // Items 0 to 3 leave the container where it is. With spacing 20, width 200 and skinIndex
-        // 5, x = -(20 + 220 * 5 - 3) = -1117.
+        // 5, x = -(20 + 220 * 2) = -460.
         if (skinIndex > 3)
         {
             Vector2 PosX = -(transform.parent.gameObject.GetComponent<GridLayoutGroup>().spacing.x + ((GetComponent<RectTransform>().sizeDelta.x + 
-                          transform.parent.gameObject.GetComponent<GridLayoutGroup>().spacing.x) * skinIndex - 3))*v2PosX;
+                          transform.parent.gameObject.GetComponent<GridLayoutGroup>().spacing.x) * (skinIndex - 3)))*v2PosX;
             transform.parent.localPosition = PosX;
             
         }

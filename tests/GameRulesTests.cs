@@ -134,6 +134,18 @@ public class GameRulesTests : SceneTest
     }
 
     [Fact]
+    public void SettingTheZoneMeshsOuterHalfSizeKeepsItsCornersInPlace()
+    {
+        var mesh = GameScene.Root.GetComponentInChildren<NineSlicedMesh>();
+        mesh.Generate(200, 100, new Color(1, 0, 0), new Color(0, 0, 1));
+        Vector3[] generated = (Vector3[])mesh.GetComponent<MeshFilter>().mesh.vertices.Clone();
+
+        mesh.SetOuterSize(100);
+
+        Assert.Equal(generated, mesh.GetComponent<MeshFilter>().mesh.vertices);
+    }
+
+    [Fact]
     public void MultipleSkinGivesTheStoredVariantNotTheAssetsOwn()
     {
         SkinSettings classic = SkinStoreManager.Instance.SkinStore.skins[0];

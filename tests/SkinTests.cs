@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using AdPlugin = cn.jalmevel.unityplugin.ToutiaoAd;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Jobs 15 to 21: the skins screen, its cards, the watch-ad and try popups and the congrats share.</summary>
@@ -53,6 +55,22 @@ public class SkinTests : SceneTest
 
         Assert.Equal(1, PlayerPrefs.GetInt("SelectedSkinIndex", 0));
         Assert.Equal("Fish", Game.Player.SkinData.SkinName);
+    }
+
+    [Fact]
+    public void TheFlaggedCardScrollsTheListOnlyBeforeTheSkinScreenIsVisited()
+    {
+        ScoreManager.TotalPlayTime = 10;
+        Load();
+        Transform container = SkinCollection.Instance.skinContainer;
+        SkinItem flagged = container.GetComponentsInChildren<SkinItem>(true).Single(card => card.showFirstScreen);
+        float spacing = container.GetComponent<GridLayoutGroup>().spacing.x;
+        float width = flagged.GetComponent<RectTransform>().sizeDelta.x;
+        Assert.Equal(-(spacing + (width + spacing) * (flagged.skinIndex - 3)), container.localPosition.x);
+
+        Tap("m_SkinsButton");
+        Load();
+        Assert.Equal(0, SkinCollection.Instance.skinContainer.localPosition.x);
     }
 
     [Fact]
