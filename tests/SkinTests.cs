@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Jobs 15 to 21: the skins screen, its cards, the watch-ad and try popups and the congrats share.</summary>
-public class SkinTests : SceneTest
+public class SkinTests : PlayTest
 {
     private static int Selected => SkinStoreManager.Instance.SelectedSkinIndex;
 
@@ -16,8 +16,7 @@ public class SkinTests : SceneTest
     /// <summary>A returning player's start, then the skins screen.</summary>
     private static void OpenSkins()
     {
-        ScoreManager.TotalPlayTime = 10;
-        Load();
+        LoadMenu();
         Tap("m_SkinsButton");
     }
 
@@ -60,8 +59,7 @@ public class SkinTests : SceneTest
     [Fact]
     public void TheFlaggedCardScrollsTheListOnlyBeforeTheSkinScreenIsVisited()
     {
-        ScoreManager.TotalPlayTime = 10;
-        Load();
+        LoadMenu();
         Transform container = SkinCollection.Instance.skinContainer;
         SkinItem flagged = container.GetComponentsInChildren<SkinItem>(true).Single(card => card.showFirstScreen);
         float spacing = container.GetComponent<GridLayoutGroup>().spacing.x;
@@ -78,7 +76,7 @@ public class SkinTests : SceneTest
     {
         OpenSkins();
         SkinData[] variants = Skin(0).MultipleSkinData;
-        var swatches = Host.Find<SkinItem>("Classic").MultipleSkinColors;
+        var swatches = Find<SkinItem>("Classic").MultipleSkinColors;
 
         Tap("Classic/MultipleSkinButtons/prevButton");
         Assert.Equal(new[] { 1, 2, 3, 0, 1 }, Array.ConvertAll(swatches, s => Array.FindIndex(variants, v => v.ShipMissileColor.Equals(s.color))));
