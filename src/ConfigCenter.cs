@@ -32,7 +32,7 @@ public class ConfigCenter : MonoBehaviour
         public Config hykb;
     }
     
-    private ConfigRoot root;
+    private ConfigRoot root = new ConfigRoot { taptap = new Config(), hykb = new Config() };
 
     public string ConfigUrl = "https://config.example/res/skyroyale/config.json";
     
@@ -68,7 +68,7 @@ public class ConfigCenter : MonoBehaviour
     }
 
     /// <summary>
-    /// Until the request succeeds root is null, so reading a section throws.
+    /// Until a request succeeds, each section holds the defaults, so forceVideo is off.
     /// </summary>
     public Config GetConfig() {
         if (currentChannel == Channel.TAPTAP) {

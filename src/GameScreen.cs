@@ -93,12 +93,18 @@ public class GameScreen : UIScreen
     }
 
     /// <summary>
-    /// Every entry resets the screenshot lock, feedback and text scales, so a tween cut off by
-    /// leaving the screen cannot leave a label enlarged.
+    /// Every entry resets the screenshot lock and what a capture hides, feedback and text scales,
+    /// so a capture or tween cut off by leaving the screen cannot leave the HUD hidden or a label
+    /// enlarged.
     /// </summary>
     protected override void ShowScreen()
     {
         m_ScreenshotInProgress = false;
+        ControlsCanvasGroup.alpha = 1;
+        StatsCanvasGroup.alpha = 1;
+        LeaderboardCanvasGroup.alpha = 1;
+        NotifiersCanvasGroup.alpha = 1;
+        TakeScreenshotButton.gameObject.SetActive(true);
         AbilityFeedback.SetActive(false);
         AbilityWebFeedback.SetActive(false);
         DynamicAnalogObject.SetActive(false);

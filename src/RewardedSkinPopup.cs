@@ -171,12 +171,12 @@ public class RewardedSkinPopup : MonoBehaviour
             {
                 // 倒计时结束 刷新页面
                 m_IsCountDownActive = false;
-                // Only the countdown is cleared, not the counter. The no-video message stays until
-                // the popup is re-enabled.
+                // Only the countdown is cleared, not the counter.
                 RewardedSkinCountdown = "None";
-                NoVideoMessage.SetActive(true);
+                m_CanShowRewardedAd = CanShowRewardedAd();
+                NoVideoMessage.SetActive(!m_CanShowRewardedAd);
                 CountDownMessage.SetActive(false);
-                WatchAdButton.gameObject.SetActive(false);
+                WatchAdButton.gameObject.SetActive(m_CanShowRewardedAd);
             }
         }
 

@@ -304,7 +304,6 @@ public class SkinItem : MonoBehaviour
         else
         {
             DeselectItem();
-            skinIndex = default;
         }
 
         //We assign skin sprite from a custom SkinSprite. Not a MultipleSkinSprite.
@@ -574,7 +573,7 @@ public class SkinItem : MonoBehaviour
         else
         {
             conditionArea.SetActive(true);
-            lockImage.SetActive(true);
+            lockImage.SetActive(condition != SkinCondition.WatchAd);
         }
     }
 

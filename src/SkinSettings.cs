@@ -56,13 +56,13 @@ public class SkinSettings : ScriptableObject
     {
         get
         {
-            // The key is shared by every skin asset, and the default indexes element 0 even when a
-            // value is stored, so the array must not be empty.
-            return PlayerPrefs.GetString("SelectedMultipleIndex", string.Format("{0}_{1}", MultipleSkinData[0].SkinName, MultipleSkinData[0].Index));
+            // Each skin asset has its own key, and the default indexes element 0 even when a value
+            // is stored, so the array must not be empty.
+            return PlayerPrefs.GetString("SelectedMultipleIndex_" + Name, string.Format("{0}_{1}", MultipleSkinData[0].SkinName, MultipleSkinData[0].Index));
         }
         set
         {
-            PlayerPrefs.SetString("SelectedMultipleIndex", value);
+            PlayerPrefs.SetString("SelectedMultipleIndex_" + Name, value);
         }
     }
 

@@ -150,9 +150,15 @@ public class GameRulesTests : SceneTest
     {
         SkinSettings classic = SkinStoreManager.Instance.SkinStore.skins[0];
 
+        SkinSettings other = ScriptableObject.CreateInstance<SkinSettings>();
+        other.Name = "Other";
+        other.SkinType = SkinType.MultipleSkin;
+        other.MultipleSkinData = new[] { JsonUtility.FromJson<SkinData>("{\"skinName\":\"Other\"}") };
+
         classic.SetSkinData(classic.MultipleSkinData[2]);
         classic.SkinData = classic.MultipleSkinData[0];
 
         Assert.Same(classic.MultipleSkinData[2], classic.GetSkinData());
+        Assert.Same(other.MultipleSkinData[0], other.GetSkinData());
     }
 }

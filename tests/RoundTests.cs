@@ -57,6 +57,25 @@ public class RoundTests : PlayTest
     }
 
     [Fact]
+    public void AScreenshotCutOffByTheRoundsEndLeavesTheButtonForTheNextRound()
+    {
+        Tap("m_SmallPlayButton");
+        while (CurrentScreen == UIScreenType.Game)
+        {
+            if (IsShown("GameScreen/TakeScreenshotButton"))
+                Tap("TakeScreenshotButton");
+            Wait(0.1f);
+        }
+        Tap("ReviveScreen/CloseButton");
+        Tap("DeathScreen/CloseButton");
+        Tap("ShareScreenshotScreen/CloseButton");
+
+        Tap("m_SmallPlayButton");
+
+        Assert.True(IsShown("GameScreen/TakeScreenshotButton"));
+    }
+
+    [Fact]
     public void DyingInTheZoneSavesStatsAndOffersReviveAfterOneAndAHalfSeconds()
     {
         ScoreManager.BestSurviveTime = 30;
@@ -158,6 +177,29 @@ public class RoundTests : PlayTest
         Wait(3);
         Assert.True(Logged("loadRewardVideo(YOUR_TAPTAP_FORCE_SLOT_ID)"));
         Assert.Equal(UIScreenType.Death, CurrentScreen);
+    }
+
+    [Fact]
+    public void WithoutTheRemoteConfigTheDeathScreenStillOpensWithoutAForcedVideo()
+    {
+        string config = System.IO.Path.Combine(GameScene.DataFolder, "config.json");
+        System.IO.File.Move(config, config + ".off");
+        try
+        {
+            LoadMenu();
+        }
+        finally
+        {
+            System.IO.File.Move(config + ".off", config);
+        }
+
+        PlayUntil(UIScreenType.Revive);
+        Tap("ReviveScreen/CloseButton");
+        Wait(3);
+
+        Assert.Equal(UIScreenType.Death, CurrentScreen);
+        Assert.False(Logged("Exception"));
+        Assert.False(Logged("FORCE"));
     }
 
     [Fact]

@@ -160,9 +160,7 @@ public class SkinTests : PlayTest
         PlayerPrefs.SetString("RewardedSkinCountdown10", DateTime.UtcNow.AddHours(-2).ToString());
         OpenSkins();
         Tap("Rocket/WatchAdButton");
-        Assert.True(IsShown("RewardedSkinPopup/NoVideoMessage"));
-        Tap("RewardedSkinPopup/CloseButton");
-        Tap("Rocket/WatchAdButton");
+        Assert.False(IsShown("RewardedSkinPopup/NoVideoMessage"));
 
         Tap("RewardedSkinPopup/WatchAdButton");
 
