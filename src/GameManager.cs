@@ -130,7 +130,7 @@ public class GameManager : MonoBehaviour
     #endregion
 
 
-    #region MeshCOmbine
+    #region SCREENSHOT
 
     public bool ScreenshotTaken;
 
@@ -352,17 +352,17 @@ public class GameManager : MonoBehaviour
         // Retries until the nearest AI is at least 30 units away, 8 units in from the edge; with
         // no AI the minimum stays 999 and the first pick is kept.
         Vector2 spawnPos = Vector2.zero;
-        float maximumDis = 0;
+        float minimumDis = 0;
 
-        while (maximumDis < 30f)
+        while (minimumDis < 30f)
         {
-            maximumDis = 999;
+            minimumDis = 999;
             spawnPos = GetRandomPosition(8);
             foreach (AIShip ship in AIPool.Instance.AIOnField)
             {
                 var dis = Vector2.Distance(ship.Position, spawnPos);
-                if (dis <= maximumDis)
-                    maximumDis = dis;
+                if (dis <= minimumDis)
+                    minimumDis = dis;
             }
         }
 
@@ -501,12 +501,12 @@ public class GameManager : MonoBehaviour
                 }
             }
 
-        List<float> AiLevelsCancePercentageList = AiLevelsList.Keys.OrderByDescending(x => x).ToList();
+        List<float> AiLevelsChancePercentageList = AiLevelsList.Keys.OrderByDescending(x => x).ToList();
 
         int chance = UnityEngine.Random.Range(1, 101);
 
-        if (AiLevelsCancePercentageList.Count > 0)
-            foreach (var cp in AiLevelsCancePercentageList)
+        if (AiLevelsChancePercentageList.Count > 0)
+            foreach (var cp in AiLevelsChancePercentageList)
             {
                 if (cp <= chance)
                     return AiLevelsList[cp][UnityEngine.Random.Range(0, AiLevelsList[cp].Count)];

@@ -67,7 +67,7 @@ public class GameScreen : UIScreen
 
         // Subscribed once in Awake, so repeated enabling of the screen does not stack handlers.
         TakeScreenshotButton.OnButtonClicked += Handle_TakeScreenshotButtonClick;
-        WebGlConfigrations();
+        WebGlConfigurations();
     }
     
     private void Start()
@@ -222,7 +222,7 @@ public class GameScreen : UIScreen
         webBarImage.fillAmount = Mathf.Clamp01(val);
     }
 
-    private void WebGlConfigrations()
+    private void WebGlConfigurations()
     {
     }
 }

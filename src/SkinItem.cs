@@ -127,13 +127,13 @@ public class SkinItem : MonoBehaviour
     /// </summary>
     public void Initialize()
     {
-        // Listeners are added in SetData and AssingButtons, and a second run would stack duplicate
+        // Listeners are added in SetData and AssignButtons, and a second run would stack duplicate
         // handlers.
         if (!initialized)
         {
             initialized = true;
             SetData();
-            AssingButtons();
+            AssignButtons();
         }
         
     }
@@ -197,7 +197,7 @@ public class SkinItem : MonoBehaviour
     /// <summary>
     /// This method fires depends on the skin type.
     /// </summary>
-    protected virtual void AssingButtons()
+    protected virtual void AssignButtons()
     {
         // Only an item flagged showFirstScreen scrolls the list, and only before the menu has been
         // visited.

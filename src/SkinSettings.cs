@@ -83,13 +83,13 @@ public class SkinSettings : ScriptableObject
         return SkinData;
     }
 
-    public void SetSkinData(SkinData sprites)
+    public void SetSkinData(SkinData skinData)
     {
         if (SkinType == SkinType.MultipleSkin)
         {
-            selectedMultipleIndex = string.Format("{0}_{1}", sprites.SkinName, sprites.Index);
+            selectedMultipleIndex = string.Format("{0}_{1}", skinData.SkinName, skinData.Index);
         }
 
-        this.SkinData = sprites;
+        this.SkinData = skinData;
     }
 }
