@@ -22,7 +22,7 @@ public class ConfigCenter : MonoBehaviour
     
     [Serializable]
     public class Config {
-        public Boolean forceVideo;
+        public bool forceVideo;
     }
     
     [Serializable]

@@ -88,7 +88,7 @@ public class GameManager : MonoBehaviour
     {
         get
         {
-            return PlayerPrefs.GetInt("Vibration", 1) == 1 ? true : false;
+            return PlayerPrefs.GetInt("Vibration", 1) == 1;
         }
         set
         {
@@ -481,10 +481,6 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public AiLevelData GetAiLevel()
     {
-        AiLevelData AiLevel;
-
-        AiLevel = new AiLevelData();
-
         Dictionary<float, List<AiLevelData>> AiLevelsList = new Dictionary<float, List<AiLevelData>>();
 
         if (Values.AiLevelDatas.Length > 0)
@@ -514,22 +510,16 @@ public class GameManager : MonoBehaviour
             }
 
         // When no key is at or below the roll, a default AiLevelData is returned.
-        return AiLevel;
+        return new AiLevelData();
     }
 
 
     public bool AiStartStronger()
     {
-        bool StartStronger = false;
-
         // The roll is 0..100 inclusive, so a chance of 101 or more always passes and 0 never does.
         int chance = UnityEngine.Random.Range(0, 101);
 
-        if (chance < Values.AiStartStrongerChance)
-        {
-            StartStronger = true;
-        }
-        return StartStronger;
+        return chance < Values.AiStartStrongerChance;
     }
 
 

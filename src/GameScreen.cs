@@ -77,8 +77,6 @@ public class GameScreen : UIScreen
         AbilityButton.OnClick += GameManager.Instance.Player.UseStealthAbility;
 
         AbilityButton.OnUnavailable += AbilityButton_OnUnavailable;
-
-        RectTransform joystick = (RectTransform)AbilityButton.transform;
     }
 
     public void SetDangerZoneStatus(bool isActive)

@@ -34,7 +34,7 @@ public class ShareScreenshotScreen : UIScreen
         SSImage.texture = CaptureScreenshot.instance.ScreenshotTexture;
         // Keeps the displayed height and scales width to the texture aspect; e.g. 1080x1920 at
         // height 800 gives width 450.
-        Vector2 sizeDelta = new Vector2(SSImage.rectTransform.sizeDelta.y * ((float)SSImage.texture.width / (float)SSImage.texture.height), SSImage.rectTransform.sizeDelta.y);
+        Vector2 sizeDelta = new Vector2(SSImage.rectTransform.sizeDelta.y * ((float)SSImage.texture.width / SSImage.texture.height), SSImage.rectTransform.sizeDelta.y);
 
         SSImage.rectTransform.sizeDelta = sizeDelta;
 
@@ -50,7 +50,7 @@ public class ShareScreenshotScreen : UIScreen
 
     public void ShareOnInstagram()
     {
-        if ((Texture2D)SSImage.texture == null)
+        if (SSImage.texture == null)
             Debug.Log("null");
     }
 }

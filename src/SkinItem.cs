@@ -231,7 +231,7 @@ public class SkinItem : MonoBehaviour
         // Selecting the new skin makes SkinCollection deselect the previously selected item.
         FireItemSelectEvent();
         platformButton.gameObject.SetActive(false);
-        lockImage.gameObject.SetActive(false);
+        lockImage.SetActive(false);
         conditionArea.SetActive(false);
         PlatformInfoArea.SetActive(false);
         unlockedInfoPanel.SetActive(true);
@@ -321,7 +321,7 @@ public class SkinItem : MonoBehaviour
             // Wraps forward, so with 4 variants, 3 goes to 0.
             multipleIndex = multipleIndex + 1;
             if (multipleIndex >= multipleSkinCount)
-                multipleIndex = default;
+                multipleIndex = 0;
 
             m_SkinSettings.SetSkinData(m_SkinSettings.MultipleSkinData[multipleIndex]);
             itemImage.sprite = m_SkinSettings.SkinData.SkinSprite;
@@ -469,12 +469,12 @@ public class SkinItem : MonoBehaviour
                     break;
             }
             platformButton.gameObject.SetActive(true);
-            lockImage.gameObject.SetActive(true);
+            lockImage.SetActive(true);
         }
         else
         {
             PlatformSkinItemEnable();
-            lockImage.gameObject.SetActive(false);
+            lockImage.SetActive(false);
         }
 
     }
@@ -504,7 +504,7 @@ public class SkinItem : MonoBehaviour
     {
         SelectItem();
         platformButton.gameObject.SetActive(false);
-        lockImage.gameObject.SetActive(false);
+        lockImage.SetActive(false);
         PlatformInfoArea.SetActive(false);
     }
 
