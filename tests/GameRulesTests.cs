@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 22 and the rules the rounds rest on: GameManager's calls for the ships, stats, zones and the zone mesh.</summary>
+/// <summary>The rules the rounds rest on: GameManager's calls for the ships, stats, zones and the zone mesh.</summary>
 public class GameRulesTests : SceneTest
 {
     public GameRulesTests()

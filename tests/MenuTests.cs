@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 3 to 9: the tutorials, the menu's play buttons, name field and settings.</summary>
+/// <summary>The tutorials, the menu's play buttons, name field and settings.</summary>
 public class MenuTests : PlayTest
 {
     private static TutorialPopup Tutorial => UIScreenController.Instance.TutorialPopup;

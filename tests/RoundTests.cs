@@ -2,7 +2,7 @@ using AdPlugin = cn.jalmevel.unityplugin.ToutiaoAd;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 10 to 14: a round's buttons and zone warning, its end in the zone, the revive, death and screenshot screens.</summary>
+/// <summary>A round's buttons and zone warning, its end in the zone, the revive, death and screenshot screens.</summary>
 public class RoundTests : PlayTest
 {
     public RoundTests()

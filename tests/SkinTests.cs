@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 15 to 21: the skins screen, its cards, the watch-ad and try popups and the congrats share.</summary>
+/// <summary>The skins screen, its cards, the watch-ad and try popups and the congrats share.</summary>
 public class SkinTests : PlayTest
 {
     private static int Selected => SkinStoreManager.Instance.SelectedSkinIndex;

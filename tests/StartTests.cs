@@ -1,7 +1,7 @@
 using System;
 using Xunit;
 
-/// <summary>Jobs 1 and 2: the start, first run and returning player.</summary>
+/// <summary>The start, first run and returning player.</summary>
 public class StartTests : SceneTest
 {
     [Fact]
